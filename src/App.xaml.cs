@@ -6,7 +6,6 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System.Globalization;
 using Syncfusion.Licensing;
-using Welvitia.Settings;
 
 namespace Welvitia
 {

@@ -26,10 +26,9 @@ namespace Welvitia.Pages
                 // phone.
                 emailMessage.Body = body.Text + System.Environment.NewLine + "Company : " + company.Text + System.Environment.NewLine + "Email : " + email.Text + System.Environment.NewLine + "Phone : " + phone.Text;
                 System.Net.Mail.SmtpClient smtpClient =
-                    new System.Net.Mail.SmtpClient("smtp.gmail.com");
-                // With EnableSsl on port 587, the connection starts plain and then switches to
-                // TLS.
-                smtpClient.Port = 587;
+                    new System.Net.Mail.SmtpClient(Helpers.Settings.SmtpHost);
+                // With EnableSsl the connection starts plain and then switches to TLS.
+                smtpClient.Port = Helpers.Settings.SmtpPort;
                 smtpClient.Credentials =
                     new System.Net.NetworkCredential("app@contact.example", "YOUR_SMTP_PASSWORD");
                 smtpClient.EnableSsl = true;

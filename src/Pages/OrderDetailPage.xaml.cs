@@ -119,8 +119,8 @@ namespace Welvitia.Pages
                 attachment = new Attachment(path);
                 mail.Attachments.Add(attachment);
 
-                SmtpClient smtp = new SmtpClient("smtp.gmail.com");
-                smtp.Port = 587;
+                SmtpClient smtp = new SmtpClient(Settings.SmtpHost);
+                smtp.Port = Settings.SmtpPort;
                 smtp.Credentials = new NetworkCredential("app@store.example", "<SMTP_PASSWORD>");
                 smtp.EnableSsl = true;
                 // Send blocks until the SMTP exchange finishes. Any failure goes to the catch,

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Welvitia.ViewModel;
 using Syncfusion.XForms.PopupLayout;
 using System.Globalization;
 using Welvitia.Models;
