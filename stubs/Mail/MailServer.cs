@@ -60,7 +60,7 @@ namespace Welvitia.Mail
             var file = Path.Combine(folder, $"{DateTime.UtcNow:yyyyMMdd-HHmmss}-{Interlocked.Increment(ref count)}.eml");
             File.WriteAllBytes(file, bytes);
             var message = MimeMessage.Load(new MemoryStream(bytes));
-            var attachments = string.Join(", ", message.Attachments.Select(a => a.ContentDisposition?.FileName ?? a.ContentType.Name));
+            var attachments = string.Join(", ", message.Attachments.OfType<MimePart>().Select(a => a.FileName));
             Console.WriteLine($"mail: from {transaction.From.AsAddress()} to {string.Join(", ", transaction.To.Select(t => t.AsAddress()))}"
                 + $" subject \"{message.Subject}\" attachments: {attachments}");
             return Task.FromResult(SmtpResponse.Ok);

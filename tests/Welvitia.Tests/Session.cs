@@ -90,7 +90,7 @@ namespace Welvitia.Tests
 
         public string Pick(string text, int item) => Run($"pick {N(text)} {item}");
 
-        public string[] Mails => Directory.GetFiles(MailDir, "*.eml").Select(File.ReadAllText).ToArray();
+        public MimeKit.MimeMessage[] Mails => Directory.GetFiles(MailDir, "*.eml").Select(f => MimeKit.MimeMessage.Load(f)).ToArray();
 
         /// <summary>Signs in as the seeded customer from the landing page, and ends on the main page.</summary>
         public void SignIn()
