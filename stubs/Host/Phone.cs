@@ -232,7 +232,12 @@ namespace Welvitia.Host
                 var deadline = DateTime.UtcNow + SettleLimit;
                 while (!Crashed)
                 {
-                    Safely(ShowCurrentPage);
+                    var moved = false;
+                    Safely(() => moved = ShowCurrentPage());
+                    if (moved)
+                    {
+                        continue;
+                    }
                     if (ui.TryTake(out var next, TimeSpan.Zero))
                     {
                         Safely(next);
@@ -284,20 +289,21 @@ namespace Welvitia.Host
         /// As a phone does when the navigation stack or the main page changes: the page that
         /// leaves gets its disappearing, the page that shows gets its appearing.
         /// </summary>
-        void ShowCurrentPage()
+        bool ShowCurrentPage()
         {
             var root = Application.Current.MainPage;
             root.IsPlatformEnabled = true;
             var top = root is NavigationPage navigation ? navigation.CurrentPage : root;
             if (top == shown)
             {
-                return;
+                return false;
             }
             var left = shown;
             shown = top;
             left?.SendDisappearing();
             top.IsPlatformEnabled = true;
             top.SendAppearing();
+            return true;
         }
 
         void OnAlert(Page sender, AlertArguments alert)

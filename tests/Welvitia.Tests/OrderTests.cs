@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Welvitia.Tests
@@ -98,7 +99,7 @@ namespace Welvitia.Tests
         }
 
         [Fact]
-        public void J21_email_us_mails_the_form_or_shows_the_error()
+        public async Task J21_email_us_mails_the_form_or_shows_the_error()
         {
             using var session = new Session();
             session.Tap("Corporates");
@@ -116,7 +117,7 @@ namespace Welvitia.Tests
             Assert.Equal("Offer for 20 offices", mail.Subject);
             Assert.Equal("Please send an offer.\nCompany : Acme\nEmail : buyer@acme.example\nPhone : 0501234567", mail.TextBody.Replace("\r\n", "\n").TrimEnd());
             session.Mail.Dispose();
-            session.Mail.Running.Wait();
+            await session.Mail.Running;
             session.Tap("button: Send");
             Assert.Contains("alert:  | System.Net.Mail.SmtpException", session.Screen);
         }
