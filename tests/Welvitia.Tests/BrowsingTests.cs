@@ -143,9 +143,7 @@ namespace Welvitia.Tests
         public void J11_forgot_password_opens_the_recovery_page()
         {
             using var session = new Session();
-            session.Tap("Individuals");
-            session.Tap("menu.png");
-            session.Tap("Sign In");
+            session.OpenSignIn();
             session.Tap("button: Forget password?");
             Assert.Contains("open: https://www.store.example/passwordrecovery", session.Screen);
         }

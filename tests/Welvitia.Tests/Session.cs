@@ -92,12 +92,18 @@ namespace Welvitia.Tests
 
         public MimeKit.MimeMessage[] Mails => Directory.GetFiles(MailDir, "*.eml").Select(f => MimeKit.MimeMessage.Load(f)).ToArray();
 
-        /// <summary>Signs in as the seeded customer from the landing page, and ends on the main page.</summary>
-        public void SignIn()
+        /// <summary>Opens the sign-in page from the landing page through the drawer.</summary>
+        public void OpenSignIn()
         {
             Tap("Individuals");
             Tap("menu.png");
             Tap("Sign In");
+        }
+
+        /// <summary>Signs in as the seeded customer from the landing page, and ends on the main page.</summary>
+        public void SignIn()
+        {
+            OpenSignIn();
             Type("entry (Email)", Email);
             Type("entry (Password)", Password);
             Tap("button: Sign In");
