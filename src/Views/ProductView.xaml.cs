@@ -27,7 +27,7 @@ namespace Welvitia.Views
         /// </summary>
         List<List<View>> _controls;
         double total;
-        int visibleVisitCountId;
+        int visibleVisitCountId = 2;
         int visitCount;
         List<DayOfWeek> selectedDays;
         SfPopupLayout pop;

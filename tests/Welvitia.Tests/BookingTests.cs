@@ -127,6 +127,23 @@ namespace Welvitia.Tests
         }
 
         [Fact]
+        public void J18_a_visit_count_picked_before_the_duration_prices_the_booking()
+        {
+            using var session = OnProduct(null, "1.jpg");
+            session.Pick("picker Nationality", 0);
+            session.Pick("picker Visits (one month)", 3);
+            TapDay(session, "Saturday");
+            TapDay(session, "Monday");
+            TapDay(session, "Wednesday");
+            session.Tap("entry (Start Date)");
+            session.Run("date " + Saturday.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            session.Pick("picker Visit Duration", 0);
+            session.Pick("picker Hours per visit", 0);
+            session.Tap("button: Hire");
+            Assert.Contains("label: 1000\n", session.Screen);
+        }
+
+        [Fact]
         public void J19_a_store_refusal_shows_its_first_error_and_enables_the_button()
         {
             using var session = OnProduct(null, "1.jpg");
