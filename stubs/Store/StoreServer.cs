@@ -30,10 +30,27 @@ namespace Welvitia.Store
         const int DropdownList = 1, RadioList = 2, Checkboxes = 3, TextBox = 4, Datepicker = 20;
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
         readonly object gate = new object();
+        readonly string tokenFile;
 
-        public StoreServer(string dataFile)
+        /// <summary>
+        /// Tokens given at login are kept in tokenFile, when one is named, so that a phone's stored
+        /// token still works after the stand-in restarts, as with the real store.
+        /// </summary>
+        public StoreServer(string dataFile, string tokenFile = null)
         {
             Data = JsonSerializer.Deserialize<StoreData>(File.ReadAllText(dataFile), Json);
+            this.tokenFile = tokenFile;
+            if (File.Exists(tokenFile))
+            {
+                foreach (var (token, email) in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(tokenFile)))
+                {
+                    var customer = Data.Customers.FirstOrDefault(c => c.Email == email);
+                    if (customer != null)
+                    {
+                        Tokens[token] = customer;
+                    }
+                }
+            }
         }
 
         public StoreData Data { get; }
@@ -41,7 +58,7 @@ namespace Welvitia.Store
         /// <summary>Each token given at login, with its customer.</summary>
         public ConcurrentDictionary<string, Customer> Tokens { get; } = new ConcurrentDictionary<string, Customer>();
 
-        public static WebApplication Create(string dataFile, string url) => new StoreServer(dataFile).Build(url);
+        public static WebApplication Create(string dataFile, string tokenFile, string url) => new StoreServer(dataFile, tokenFile).Build(url);
 
         public WebApplication Build(string url)
         {
@@ -151,6 +168,10 @@ namespace Welvitia.Store
             }
             var token = Guid.NewGuid().ToString("N");
             Tokens[token] = customer;
+            if (tokenFile != null)
+            {
+                File.WriteAllText(tokenFile, JsonSerializer.Serialize(Tokens.ToDictionary(t => t.Key, t => t.Value.Email)));
+            }
             return Results.Ok(new
             {
                 customer.CustomerId, customer.Email, customer.FirstName, customer.LastName, customer.City,
