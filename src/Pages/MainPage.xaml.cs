@@ -179,8 +179,9 @@ namespace Welvitia.Pages
 				FlowDirection = Settings.RTL ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
 				// Rebuilding the XAML tree here re-creates every named control, so the drawer,
 				// list and footer must be set up again afterwards; the iOS padding and Intialize
-				// calls below depend on this order. Compiled XAML keeps the page's name scope, so it is
-				// cleared first or the second run finds every name already registered.
+				// calls below depend on this order.
+				// Compiled XAML keeps the page's name scope, so it is cleared first or the second
+				// run finds every name already registered.
 				ClearValue(Xamarin.Forms.Internals.NameScope.NameScopeProperty);
 				InitializeComponent();
 				if (Device.RuntimePlatform == Device.iOS)
