@@ -12,7 +12,7 @@ namespace Welvitia.Tests
         public void J10_sign_in_checks_the_fields_and_returns_signed_in()
         {
             using var session = new Session();
-            session.OpenSignIn();
+            session.OpenFromDrawer("Sign In");
             session.Tap("button: Sign In");
             Assert.Contains("label: You Should Enter Valid Email", session.Screen);
             session.Type("entry (Email)", Session.Email);
@@ -34,7 +34,7 @@ namespace Welvitia.Tests
         public void J10_return_keys_move_to_the_password_then_sign_in()
         {
             using var session = new Session();
-            session.OpenSignIn();
+            session.OpenFromDrawer("Sign In");
             session.Type("entry (Email)", Session.Email);
             session.Run($"enter {session.N("entry (Email)")}");
             Assert.Contains("entry (Password):  (focused)", session.Screen);
@@ -48,7 +48,7 @@ namespace Welvitia.Tests
         public void J12_sign_up_checks_emails_shows_store_refusals_and_registers()
         {
             using var session = new Session();
-            session.OpenSignIn();
+            session.OpenFromDrawer("Sign In");
             session.Tap("button: New User");
             Assert.Contains("page: SignUpPage", session.Screen);
             session.Tap("button: Submit");

@@ -109,9 +109,7 @@ namespace Welvitia.Tests
         public void J7_about_us_shows_product_6_in_the_main_page()
         {
             using var session = new Session();
-            session.Tap("Individuals");
-            session.Tap("menu.png");
-            session.Tap("label: About Us");
+            session.OpenFromDrawer("label: About Us");
             Assert.Contains("label: We bring trained home-service staff", session.Screen);
             Assert.DoesNotContain("drawer", session.Screen);
         }
@@ -143,7 +141,7 @@ namespace Welvitia.Tests
         public void J11_forgot_password_opens_the_recovery_page()
         {
             using var session = new Session();
-            session.OpenSignIn();
+            session.OpenFromDrawer("Sign In");
             session.Tap("button: Forget password?");
             Assert.Contains("open: https://www.store.example/passwordrecovery", session.Screen);
         }

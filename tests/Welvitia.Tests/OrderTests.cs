@@ -20,9 +20,7 @@ namespace Welvitia.Tests
         public void J14_my_orders_asks_a_guest_to_sign_in()
         {
             using var session = new Session();
-            session.Tap("Individuals");
-            session.Tap("menu.png");
-            session.Tap("label: My Orders");
+            session.OpenFromDrawer("label: My Orders");
             Assert.Contains("page: SignInPage", session.Screen);
             session.Type("entry (Email)", Session.Email);
             session.Type("entry (Password)", Session.Password);

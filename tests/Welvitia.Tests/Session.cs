@@ -92,18 +92,18 @@ namespace Welvitia.Tests
 
         public MimeKit.MimeMessage[] Mails => Directory.GetFiles(MailDir, "*.eml").Select(f => MimeKit.MimeMessage.Load(f)).ToArray();
 
-        /// <summary>Opens the sign-in page from the landing page through the drawer.</summary>
-        public void OpenSignIn()
+        /// <summary>Goes from the landing page to the main page and taps an item of its drawer.</summary>
+        public void OpenFromDrawer(string item)
         {
             Tap("Individuals");
             Tap("menu.png");
-            Tap("Sign In");
+            Tap(item);
         }
 
         /// <summary>Signs in as the seeded customer from the landing page, and ends on the main page.</summary>
         public void SignIn()
         {
-            OpenSignIn();
+            OpenFromDrawer("Sign In");
             Type("entry (Email)", Email);
             Type("entry (Password)", Password);
             Tap("button: Sign In");
