@@ -22,9 +22,7 @@ namespace Welvitia.Tests
             using var session = new Session();
             session.OpenFromDrawer("label: My Orders");
             Assert.Contains("page: SignInPage", session.Screen);
-            session.Type("entry (Email)", Session.Email);
-            session.Type("entry (Password)", Session.Password);
-            session.Tap("button: Sign In");
+            session.SubmitSignIn();
             Assert.Contains("label: 1003", session.Screen);
         }
 

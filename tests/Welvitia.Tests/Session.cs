@@ -104,10 +104,16 @@ namespace Welvitia.Tests
         public void SignIn()
         {
             OpenFromDrawer("Sign In");
+            SubmitSignIn();
+            Assert.Contains("page: MainPage", Screen);
+        }
+
+        /// <summary>Fills the open sign-in page with the seeded customer's credentials and signs in.</summary>
+        public void SubmitSignIn()
+        {
             Type("entry (Email)", Email);
             Type("entry (Password)", Password);
             Tap("button: Sign In");
-            Assert.Contains("page: MainPage", Screen);
         }
 
         public void Dispose()
