@@ -33,9 +33,10 @@ namespace Welvitia.Pages
 		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
-			// Runs on every appearance, so returning to this page builds and adds another map to
-			// mapGrid.
-			await Initialize();
+			// The map is built on the first appearance only, so returning to this page keeps its
+			// one map, its pin and the chosen location.
+			if (map == null)
+				await Initialize();
 		}
 
 		public async System.Threading.Tasks.Task Initialize()

@@ -116,6 +116,9 @@ namespace Welvitia.Tests
             Assert.Contains("map: centre 24.7136, 46.6753; pin Selected Location at 24.81, 46.71\n", session.Screen);
             session.Tap("button: Continue");
             Assert.Contains("page: TOSPage", session.Screen);
+            session.Run("back");
+            Assert.Single(session.Screen.Split('\n'), l => l.Contains("map:"));
+            session.Tap("button: Continue");
             session.Tap("button: Confirm Order");
             Assert.Contains("alert:  | Please, accept terms of service | OK", session.Screen);
             session.Tap("check box: [ ]");
