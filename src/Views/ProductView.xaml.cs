@@ -243,17 +243,13 @@ namespace Welvitia.Views
         }
         void Checkbox_StateChanged(object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
         {
-            // selectedDays is rebuilt on each change. When a box is unchecked, the early return
-            // below leaves it empty, so the day count shown before the date popup starts from
-            // zero.
-            selectedDays = new List<DayOfWeek>();
             var s = (Syncfusion.XForms.Buttons.SfCheckBox)sender;
             var cnt = 0;
+            var days = _controls[5];
             if (s.IsChecked == null)
                 return;
             if (s.IsChecked.Value)
             {
-                var days = _controls[5];
                 foreach (Syncfusion.XForms.Buttons.SfCheckBox d in days)
                 {
                     if (d.IsChecked == null)
@@ -271,17 +267,21 @@ namespace Welvitia.Views
                     Application.Current.MainPage.DisplayAlert("Error", "Only " + visitCount + " Days can be selected!", "Ok");
                     cnt -= 1;
                 }
-                for (int i = 0; i < days.Count; i++)
+            }
+            // selectedDays is rebuilt from the boxes still checked on every change, an uncheck too;
+            // it starts afresh here, after the reset above, so the nested call's days are not added
+            // twice.
+            selectedDays = new List<DayOfWeek>();
+            for (int i = 0; i < days.Count; i++)
+            {
+                var d = (Syncfusion.XForms.Buttons.SfCheckBox)days[i];
+                if (d.IsChecked == null)
+                    continue;
+                if (d.IsChecked.Value)
                 {
-                    var d = (Syncfusion.XForms.Buttons.SfCheckBox)days[i];
-                    if (d.IsChecked == null)
-                        continue;
-                    if (d.IsChecked.Value)
-                    {
-                        selectedDays.Add(GetDayOfWeek(i));
-                    }
-
+                    selectedDays.Add(GetDayOfWeek(i));
                 }
+
             }
         }
         async void Date_Focused(object sender, FocusEventArgs e)

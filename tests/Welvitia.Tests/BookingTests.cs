@@ -87,7 +87,11 @@ namespace Welvitia.Tests
             session.Pick("picker Visits (three months)", 2);
             session.Tap("entry (Start Date)");
             Assert.Contains("alert:  | Please select 2 visit days 1 | Ok", session.Screen);
+            session.Pick("picker Visits (three months)", 3);
             TapDay(session, "Saturday");
+            TapDay(session, "Monday");
+            session.Pick("picker Visits (three months)", 2);
+            TapDay(session, "Monday");
             session.Tap("entry (Start Date)");
             Assert.Contains("popup:", session.Screen);
             Assert.Contains("background #FFD3D3D3, text #FF808080: ", session.Screen);
