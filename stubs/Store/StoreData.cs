@@ -1,4 +1,4 @@
-// The store stand-in's state: loaded from the data file at start and kept in memory.
+// The store stand-in's state: loaded from the data file (or the state file) at start and kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
@@ -27,6 +27,7 @@ namespace Welvitia.Store
         /// <summary>The sign-up form's answers: customer_attribute_1..4.</summary>
         public Dictionary<string, string> Attributes { get; set; } = new Dictionary<string, string>();
         public List<Order> Orders { get; set; } = new List<Order>();
+        [JsonIgnore]
         public List<CartItem> Cart { get; } = new List<CartItem>();
         public string PaymentMethod { get; set; }
     }

@@ -30,35 +30,32 @@ namespace Welvitia.Store
         const int DropdownList = 1, RadioList = 2, Checkboxes = 3, TextBox = 4, Datepicker = 20;
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
         readonly object gate = new object();
-        readonly string tokenFile;
+        readonly string stateFile;
 
         /// <summary>
-        /// Tokens given at login are kept in tokenFile, when one is named, so that a phone's stored
-        /// token still works after the stand-in restarts, as with the real store.
+        /// What the store holds (its data with the customers and their orders, and the tokens it
+        /// gave) is kept in stateFile, when one is named, and loaded from it in place of dataFile
+        /// when it is there, so that customers, orders and a phone's stored token outlive a restart.
         /// </summary>
-        public StoreServer(string dataFile, string tokenFile = null)
+        public StoreServer(string dataFile, string stateFile = null)
         {
-            Data = JsonSerializer.Deserialize<StoreData>(File.ReadAllText(dataFile), Json);
-            this.tokenFile = tokenFile;
-            if (File.Exists(tokenFile))
+            this.stateFile = stateFile;
+            var state = File.Exists(stateFile) ? JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), Json) : null;
+            Data = state?.Data ?? JsonSerializer.Deserialize<StoreData>(File.ReadAllText(dataFile), Json);
+            foreach (var (token, email) in state?.Tokens ?? new Dictionary<string, string>())
             {
-                foreach (var (token, email) in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(tokenFile)))
-                {
-                    var customer = Data.Customers.FirstOrDefault(c => c.Email == email);
-                    if (customer != null)
-                    {
-                        Tokens[token] = customer;
-                    }
-                }
+                Tokens[token] = Data.Customers.First(c => c.Email == email);
             }
         }
+
+        record State(StoreData Data, Dictionary<string, string> Tokens);
 
         public StoreData Data { get; }
 
         /// <summary>Each token given at login, with its customer.</summary>
         public ConcurrentDictionary<string, Customer> Tokens { get; } = new ConcurrentDictionary<string, Customer>();
 
-        public static WebApplication Create(string dataFile, string tokenFile, string url) => new StoreServer(dataFile, tokenFile).Build(url);
+        public static WebApplication Create(string dataFile, string stateFile, string url) => new StoreServer(dataFile, stateFile).Build(url);
 
         public WebApplication Build(string url)
         {
@@ -142,11 +139,17 @@ namespace Welvitia.Store
             }));
         }
 
+        /// <summary>Does work on the customers alone at a time, then writes the state file.</summary>
         IResult Locked(Func<IResult> work)
         {
             lock (gate)
             {
-                return work();
+                var result = work();
+                if (stateFile != null)
+                {
+                    File.WriteAllText(stateFile, JsonSerializer.Serialize(new State(Data, Tokens.ToDictionary(t => t.Key, t => t.Value.Email))));
+                }
+                return result;
             }
         }
 
@@ -168,10 +171,6 @@ namespace Welvitia.Store
             }
             var token = Guid.NewGuid().ToString("N");
             Tokens[token] = customer;
-            if (tokenFile != null)
-            {
-                File.WriteAllText(tokenFile, JsonSerializer.Serialize(Tokens.ToDictionary(t => t.Key, t => t.Value.Email)));
-            }
             return Results.Ok(new
             {
                 customer.CustomerId, customer.Email, customer.FirstName, customer.LastName, customer.City,
