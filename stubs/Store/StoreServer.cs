@@ -92,6 +92,7 @@ namespace Welvitia.Store
                     return Results.BadRequest();
                 }
                 customer.LanguageId = id;
+                Save();
                 return Results.Ok(new { });
             }));
             app.MapGet("api/homepagecategories", () => Results.Ok(new { Data = Data.Categories.Where(c => c.ShowOnHomePage).Select(Item) }));
@@ -139,17 +140,20 @@ namespace Welvitia.Store
             }));
         }
 
-        /// <summary>Does work on the customers alone at a time, then writes the state file.</summary>
         IResult Locked(Func<IResult> work)
         {
             lock (gate)
             {
-                var result = work();
-                if (stateFile != null)
-                {
-                    File.WriteAllText(stateFile, JsonSerializer.Serialize(new State(Data, Tokens.ToDictionary(t => t.Key, t => t.Value.Email))));
-                }
-                return result;
+                return work();
+            }
+        }
+
+        /// <summary>Writes what the store holds to the state file, after a change to it.</summary>
+        void Save()
+        {
+            if (stateFile != null)
+            {
+                File.WriteAllText(stateFile, JsonSerializer.Serialize(new State(Data, Tokens.ToDictionary(t => t.Key, t => t.Value.Email))));
             }
         }
 
@@ -171,6 +175,7 @@ namespace Welvitia.Store
             }
             var token = Guid.NewGuid().ToString("N");
             Tokens[token] = customer;
+            Save();
             return Results.Ok(new
             {
                 customer.CustomerId, customer.Email, customer.FirstName, customer.LastName, customer.City,
@@ -221,6 +226,7 @@ namespace Welvitia.Store
                 Phone = query.Phone,
                 Attributes = (query.FormValue ?? new FormValue[0]).Where(f => f.Value != null).ToDictionary(f => f.Key, f => f.Value),
             });
+            Save();
             return Results.Ok(new { StatusCode = 200, ErrorList = errors });
         }
 
@@ -386,6 +392,7 @@ namespace Welvitia.Store
             });
             customer.Cart.Clear();
             customer.PaymentMethod = null;
+            Save();
             return errors;
         }
     }
