@@ -18,7 +18,11 @@ using SmtpServer.Storage;
 
 namespace Welvitia.Mail
 {
-    public sealed class MailServer : MessageStore, IDisposable
+    /// <summary>
+    /// SmtpServer disposes a message store that is IDisposable after each message it saves, so this
+    /// one is stopped with Stop and is not IDisposable.
+    /// </summary>
+    public sealed class MailServer : MessageStore
     {
         readonly string folder;
         readonly SmtpServer.SmtpServer server;
@@ -66,7 +70,7 @@ namespace Welvitia.Mail
             return Task.FromResult(SmtpResponse.Ok);
         }
 
-        public void Dispose()
+        public void Stop()
         {
             stop.Cancel();
         }

@@ -112,7 +112,7 @@ namespace Welvitia.Tests
             Assert.Equal("inbox@contact.example", mail.To.ToString());
             Assert.Equal("Offer for 20 offices", mail.Subject);
             Assert.Equal("Please send an offer.\nCompany : Acme\nEmail : buyer@acme.example\nPhone : 0501234567", mail.TextBody.Replace("\r\n", "\n").TrimEnd());
-            session.Mail.Dispose();
+            session.Mail.Stop();
             await session.Mail.Running;
             session.Tap("button: Send");
             Assert.Contains("alert:  | System.Net.Mail.SmtpException", session.Screen);

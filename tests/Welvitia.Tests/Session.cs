@@ -119,7 +119,7 @@ namespace Welvitia.Tests
         public void Dispose()
         {
             Phone.Dispose();
-            Mail.Dispose();
+            Mail.Stop();
             storeApp?.StopAsync().Wait();
         }
 
