@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Welvitia.Helpers;
 using Welvitia.Models;
 using Welvitia.Pages;
@@ -35,9 +36,9 @@ namespace Welvitia.Views
         }
         void Button_Clicked(object sender, EventArgs e)
         {
-            // Uses the first order in the current list, not the tapped one; an empty list throws
-            // here.
-            Device.OpenUri(new Uri($"mailto:{"app@shop.example"}?subject={orders[0].Id}"));
+            // Uses the first order in the current list, not the tapped one; an empty list gives an
+            // empty subject.
+            Device.OpenUri(new Uri($"mailto:{"app@shop.example"}?subject={orders.FirstOrDefault()?.Id}"));
         }
         async void listView_Refreshing(object sender, EventArgs e)
         {

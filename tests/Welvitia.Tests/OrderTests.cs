@@ -45,6 +45,10 @@ namespace Welvitia.Tests
             Assert.DoesNotContain("label: 1001", session.Screen);
             session.Tap("button: Email Us");
             Assert.Contains("open: mailto:app@shop.example?subject=1003", session.Screen);
+            session.Store.Data.Customers.Single(c => c.Email == Session.Email).Orders.Clear();
+            session.Run("refresh " + session.N("list (pull to refresh)"));
+            session.Tap("button: Email Us");
+            Assert.Contains("open: mailto:app@shop.example?subject=\n", session.Screen);
         }
 
         [Fact]
