@@ -23,7 +23,7 @@ namespace Welvitia.Views
         /// <summary>
         /// One list per attribute, in attribute order. Other code reaches in by fixed position: 1
         /// is duration, 2 to 4 are visit counts, 5 is the weekday checkboxes, 6 is the date entry.
-        /// RadioList attributes add no entry, which shifts every later position.
+        /// RadioList attributes add an empty entry, so every position stays that of its attribute.
         /// </summary>
         List<List<View>> _controls;
         double total;
@@ -159,6 +159,7 @@ namespace Welvitia.Views
                     pop.Closed += Pop_Closed;
                     break;
                 case AttributeControlType.RadioList:
+                    _controls.Add(new List<View>());
                     break;
                 case AttributeControlType.TextBox:
                     var notes = new Entry

@@ -70,6 +70,24 @@ namespace Welvitia.Tests
         }
 
         [Fact]
+        public void J17_a_radio_list_attribute_keeps_the_later_choices_in_line()
+        {
+            using var session = new Session();
+            session.SignIn();
+            // A radio list before Hours per visit and Area, applying to a value never chosen, so the store does not ask for it.
+            session.Store.Data.Products.Single(p => p.Id == 2).ProductAttributes.Insert(7, new Store.ProductAttribute
+                { Id = 30, ProductId = 2, ProductAttributeId = 10, Name = "Gift", AttributeControlType = 2, ShownWhenValueId = 999 });
+            session.Tap("images/c2.jpg");
+            session.Tap("images/2.jpg");
+            FillBooking(session);
+            session.Pick("picker Area", 1);
+            session.Tap("button: Hire");
+            Assert.Contains("alert: success | Order is Submitted, Please confirm payment in orders page | ok", session.Screen);
+            var order = session.Store.Data.Customers.Single(c => c.Email == Session.Email).Orders.Single(o => o.Id == 1004);
+            Assert.EndsWith("Hours per visit: 4 hours<br />Area: South", order.Items[0].AttributeInfo);
+        }
+
+        [Fact]
         public void J17_booking_controls_follow_duration_count_and_days()
         {
             using var session = OnProduct("c2.jpg", "2.jpg");
