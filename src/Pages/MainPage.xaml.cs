@@ -36,6 +36,12 @@ namespace Welvitia.Pages
 			// This runs again on every appearance so that the sign-in state and language picked on
 			// other pages are shown when the user comes back.
 			Intialize();
+			// A guest who comes back from the sign-in page without signing in is shown the
+			// catalogue, as the back button on that page does, and is not sent there again.
+			if (viewType == ViewType.Orders && !Settings.LoggedIN)
+			{
+				viewType = ViewType.Individuals;
+			}
 			await SetDetailView();
 		}
 
