@@ -84,5 +84,10 @@ namespace Welvitia.Helpers
             get => Preferences.Get(nameof(SmtpPort), 587);
             set => Preferences.Set(nameof(SmtpPort), value);
         }
+
+        /// <summary>
+        /// The password of a mail account the app sends from, set on the device: none is built in.
+        /// </summary>
+        public static string SmtpPassword(string account) => Preferences.Get(nameof(SmtpPassword) + ":" + account, string.Empty);
     }
 }

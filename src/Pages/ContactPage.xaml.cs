@@ -30,7 +30,7 @@ namespace Welvitia.Pages
                 // With EnableSsl the connection starts plain and then switches to TLS.
                 smtpClient.Port = Helpers.Settings.SmtpPort;
                 smtpClient.Credentials =
-                    new System.Net.NetworkCredential("app@contact.example", "YOUR_SMTP_PASSWORD");
+                    new System.Net.NetworkCredential("app@contact.example", Helpers.Settings.SmtpPassword("app@contact.example"));
                 smtpClient.EnableSsl = true;
                 smtpClient.Send(emailMessage);
                 // Send blocks until it finishes, so this alert shows only after it succeeds.

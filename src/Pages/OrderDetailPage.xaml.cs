@@ -121,7 +121,7 @@ namespace Welvitia.Pages
 
                 SmtpClient smtp = new SmtpClient(Settings.SmtpHost);
                 smtp.Port = Settings.SmtpPort;
-                smtp.Credentials = new NetworkCredential("app@store.example", "<SMTP_PASSWORD>");
+                smtp.Credentials = new NetworkCredential("app@store.example", Settings.SmtpPassword("app@store.example"));
                 smtp.EnableSsl = true;
                 // Send blocks until the SMTP exchange finishes. Any failure goes to the catch,
                 // which shows the full exception text.
