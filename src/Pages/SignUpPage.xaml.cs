@@ -86,7 +86,8 @@ new AttributeControl{Title=Settings.RTL? "تأكيد البريد الالكتر
         private async void Button_Clicked(object sender, EventArgs e)
         {
             // These checks only cover the email fields; all other validation comes back from the
-            // server in reg.ErrorList.
+            // server in reg.ErrorList. Each submit shows only its own errors.
+            Errors.Children.Clear();
             if (string.IsNullOrEmpty((_controls[0] as Entry).Text))
             {
                 Errors.Children.Add(new Label { TextColor = Color.Red, Text = "You should enter valid Email" });
