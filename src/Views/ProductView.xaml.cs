@@ -351,9 +351,9 @@ namespace Welvitia.Views
         }
         bool ValidDate(DateTime d)
         {
-            // A valid date is one of the chosen weekdays and at least two days from now, counted
-            // to the current time of day, the same bound as the calendar's MinDate.
-            var dStart = DateTime.Now.AddDays(2);
+            // A valid date is one of the chosen weekdays and no earlier than the day two days from
+            // now, the first day the calendar's MinDate lets the user tap.
+            var dStart = DateTime.Now.AddDays(2).Date;
             return selectedDays.Contains(d.DayOfWeek) && d >= dStart;
         }
         /// <summary>
