@@ -35,7 +35,7 @@ namespace Welvitia.Services
         /// </summary>
         public async Task<TResult> GetAsync<TResult>(string uri, string jPropKey = "")
         {
-            var httpClient = CreateHttpClient(Helpers.Settings.Token);
+            using var httpClient = CreateHttpClient(Helpers.Settings.Token);
             TResult result = default(TResult);
             var response = await httpClient.GetAsync(uri);
             await HandleResponse(response);
@@ -60,7 +60,7 @@ namespace Welvitia.Services
 
         public async Task<TResult> PostAsync<TResult>(string uri, string data, string token="", string jPropKey = "")
         {
-            var httpClient = CreateHttpClient(token);
+            using var httpClient = CreateHttpClient(token);
             var content = new StringContent(data);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             var response = await httpClient.PostAsync(uri, content);
