@@ -54,9 +54,9 @@ namespace Welvitia.Pages
                 }
 
             }
-            // Marks the first Shipments.Length items as visited, by position. Items needs at least
-            // that many entries or indexing throws.
-            for (int i = 0; i < orderDetail.Shipments.Length; i++)
+            // Marks the first Shipments.Length items as visited, by position, as far as there are
+            // items.
+            for (int i = 0; i < orderDetail.Shipments.Length && i < orderDetail.Items.Length; i++)
             {
                 orderDetail.Items[i].VisitState = Settings.RTL ? "حالة الزيارة: تمت" : "Visit Stataus: Compelete";
             }
