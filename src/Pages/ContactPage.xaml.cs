@@ -16,7 +16,7 @@ namespace Welvitia.Pages
         {
             try
             {
-                System.Net.Mail.MailMessage emailMessage =
+                using System.Net.Mail.MailMessage emailMessage =
                     new System.Net.Mail.MailMessage();
                 emailMessage.From =
                     new System.Net.Mail.MailAddress("app@contact.example");
@@ -25,7 +25,7 @@ namespace Welvitia.Pages
                 // The message text comes first, then one labelled line each for company, email and
                 // phone.
                 emailMessage.Body = body.Text + System.Environment.NewLine + "Company : " + company.Text + System.Environment.NewLine + "Email : " + email.Text + System.Environment.NewLine + "Phone : " + phone.Text;
-                System.Net.Mail.SmtpClient smtpClient =
+                using System.Net.Mail.SmtpClient smtpClient =
                     new System.Net.Mail.SmtpClient(Helpers.Settings.SmtpHost);
                 // With EnableSsl the connection starts plain and then switches to TLS.
                 smtpClient.Port = Helpers.Settings.SmtpPort;

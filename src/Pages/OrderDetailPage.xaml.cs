@@ -108,7 +108,7 @@ namespace Welvitia.Pages
         {
             try
             {
-                MailMessage mail = new MailMessage();
+                using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress("app@store.example");
                 mail.To.Add("app@store.example");
                 // The order id is the subject, so the receipt photo can be matched to its order.
@@ -119,7 +119,7 @@ namespace Welvitia.Pages
                 attachment = new Attachment(path);
                 mail.Attachments.Add(attachment);
 
-                SmtpClient smtp = new SmtpClient(Settings.SmtpHost);
+                using SmtpClient smtp = new SmtpClient(Settings.SmtpHost);
                 smtp.Port = Settings.SmtpPort;
                 smtp.Credentials = new NetworkCredential("app@store.example", Settings.SmtpPassword("app@store.example"));
                 smtp.EnableSsl = true;
