@@ -19,7 +19,7 @@ namespace Welvitia.Views
     public partial class ProductView : ContentView
     {
         Product _product;
-        readonly Client _Client;
+        readonly Client _client;
         /// <summary>
         /// One list per attribute, in attribute order. Other code reaches in by fixed position: 1
         /// is duration, 2 to 4 are visit counts, 5 is the weekday checkboxes, 6 is the date entry.
@@ -36,11 +36,11 @@ namespace Welvitia.Views
         DateTime visitDate = DateTime.Now;
         Grid popGrid;
         BusyView sfBusy;
-        public ProductView(Product product, Client _client)
+        public ProductView(Product product, Client client)
         {
             _controls = new List<List<View>>();
             _product = product;
-            _Client = _client;
+            _client = client;
             selectedDays = new List<DayOfWeek>();
             BindingContext = product;
             InitializeComponent();
@@ -391,7 +391,7 @@ namespace Welvitia.Views
         private async void OrderBtn_Clicked(object sender, EventArgs e)
         {
             if (!Settings.LoggedIN)
-                await Application.Current.MainPage.Navigation.PushAsync(new SignInPage(_Client));
+                await Application.Current.MainPage.Navigation.PushAsync(new SignInPage(_client));
             else
             {
                 var formValues = ParseAttributes();
@@ -412,11 +412,11 @@ namespace Welvitia.Views
                     if(formValues.Any(f => f.Value == "pos"))
                     {
                         btn.IsEnabled = true;
-                        var pos = new MapPage(_Client, _product, formValues, total);
+                        var pos = new MapPage(_client, _product, formValues, total);
                         await Application.Current.MainPage.Navigation.PushAsync(pos);
                         return;
                     }
-                    var orderRes = await _Client.PlaceOrder(_product.Id, formValues);
+                    var orderRes = await _client.PlaceOrder(_product.Id, formValues);
                     // A non-empty result is a list of errors. Only the first one is shown.
                     if (orderRes.Count > 0)
                     {
