@@ -101,12 +101,12 @@ namespace Welvitia.Views
                     _controls.Add(new List<View> { p });
                     break;
                 case AttributeControlType.Checkboxes:
-                    var selectedDays = new Entry
+                    var selectedDaysEntry = new Entry
                     {
                         Placeholder = a.Name,
                         IsEnabled = false
                     };
-                    attributes.Children.Add(selectedDays);
+                    attributes.Children.Add(selectedDaysEntry);
                     var hs = new StackLayout { Orientation = StackOrientation.Horizontal };
                     var vsP = new StackLayout { };
                     var vs = new StackLayout { };
@@ -139,14 +139,14 @@ namespace Welvitia.Views
                     _controls.Add(checks);
                     break;
                 case AttributeControlType.Datepicker:
-                    var visitDate = new Entry
+                    var visitDateEntry = new Entry
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand
                     };
-                    visitDate.Placeholder = a.Name;
-                    visitDate.Focused += Date_Focused;
-                    attributes.Children.Add(visitDate);
-                    _controls.Add(new List<View> { visitDate });
+                    visitDateEntry.Placeholder = a.Name;
+                    visitDateEntry.Focused += Date_Focused;
+                    attributes.Children.Add(visitDateEntry);
+                    _controls.Add(new List<View> { visitDateEntry });
 
                     pop = new SfPopupLayout();
                     InitPopTemplate();
