@@ -38,7 +38,7 @@ namespace Welvitia.Views
         {
             // Uses the first order in the current list, not the tapped one; an empty list gives an
             // empty subject.
-            Device.OpenUri(new Uri($"mailto:{"app@shop.example"}?subject={orders.FirstOrDefault()?.Id}"));
+            Device.OpenUri(new Uri($"mailto:app@shop.example?subject={orders.FirstOrDefault()?.Id}"));
         }
         async void listView_Refreshing(object sender, EventArgs e)
         {

@@ -386,7 +386,7 @@ namespace Welvitia.Views
         }
         private void CallBtn_Clicked(object sender, EventArgs e)
         {
-            Device.OpenUri(new Uri(string.Format("tel:{0}", "5550100")));
+            Device.OpenUri(new Uri("tel:5550100"));
         }
         private async void OrderBtn_Clicked(object sender, EventArgs e)
         {
