@@ -37,20 +37,20 @@ namespace Welvitia.Pages
         private async Task Init()
         {
             orderDetail = await client.GetOrderDetails(orderId);
-            foreach (var i in orderDetail.Items)
+            foreach (var item in orderDetail.Items)
             {
                 // Server attribute text separates lines with "<br />"; each piece gets its own
                 // line, so "Size: L<br />Color: Red" shows on two lines.
-                var arr = i.AttributeInfo.Split(new string[] { "<br />" }, StringSplitOptions.None);
-                i.AttributeInfo = "";
+                var lines = item.AttributeInfo.Split(new string[] { "<br />" }, StringSplitOptions.None);
+                item.AttributeInfo = "";
                 // Items with this Sku start with an empty visit status.
-                if (i.Sku == "ajel")
+                if (item.Sku == "ajel")
                 {
-                    i.VisitState = "";
+                    item.VisitState = "";
                 }
-                foreach (var j in arr)
+                foreach (var line in lines)
                 {
-                    i.AttributeInfo += j + Environment.NewLine ;
+                    item.AttributeInfo += line + Environment.NewLine ;
                 }
 
             }
@@ -115,8 +115,7 @@ namespace Welvitia.Pages
                 mail.Subject = orderDetail.Id.ToString();
                 mail.Body = "Confirm payment";
 
-                Attachment attachment;
-                attachment = new Attachment(path);
+                Attachment attachment = new Attachment(path);
                 mail.Attachments.Add(attachment);
 
                 using SmtpClient smtp = new SmtpClient(Settings.SmtpHost);
