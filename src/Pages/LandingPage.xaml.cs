@@ -31,8 +31,8 @@ namespace Welvitia.Pages
                 // across launches.
                 if (string.IsNullOrEmpty(Settings.Token))
                 {
-                    var token = await _client.GetGuestToken();
-                    Settings.Token = token.Token;
+                    var guest = await _client.GetGuestToken();
+                    Settings.Token = guest.Token;
                 }
                 #region ArLang
                 // Only the button for the other language is visible: Arabic shows "EN", English

@@ -63,8 +63,8 @@ namespace Welvitia.Pages
 					break;
 				case ViewType.About:
 					var aboutPageId = 6;
-					var product1 = await _client.GetProductById(aboutPageId);
-					contentView.Content = new ProductView(product1, _client);
+					var aboutProduct = await _client.GetProductById(aboutPageId);
+					contentView.Content = new ProductView(aboutProduct, _client);
 					break;
 				case ViewType.Orders:
 					// Signing in is required to see orders; a guest is sent to the sign-in page
