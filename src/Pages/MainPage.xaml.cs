@@ -26,7 +26,7 @@ namespace Welvitia.Pages
 			{
 				iosPadding.IsVisible = true;
 			}
-			Intialize();			
+			Initialize();			
 			viewType = vt;
 		}
 
@@ -35,7 +35,7 @@ namespace Welvitia.Pages
 			base.OnAppearing();
 			// This runs again on every appearance so that the sign-in state and language picked on
 			// other pages are shown when the user comes back.
-			Intialize();
+			Initialize();
 			// A guest who comes back from the sign-in page without signing in is shown the
 			// catalogue, as the back button on that page does, and is not sent there again.
 			if (viewType == ViewType.Orders && !Settings.LoggedIN)
@@ -81,7 +81,7 @@ namespace Welvitia.Pages
 					break;
 			}
 		}
-		private void Intialize()
+		private void Initialize()
 		{
 			// In right-to-left mode the drawer opens from the right edge.
 			navigationDrawer.Position = Settings.RTL ? Position.Right: Position.Left;
@@ -165,7 +165,7 @@ namespace Welvitia.Pages
 			try
 			{
 				var isRTL = e.Index == 1;
-				// Setting SelectedIndex inside Intialize raises this event again; this check stops
+				// Setting SelectedIndex inside Initialize raises this event again; this check stops
 				// that from toggling the language a second time and looping.
 				if (Settings.RTL == isRTL)
                 {
@@ -184,7 +184,7 @@ namespace Welvitia.Pages
 				}				
 				FlowDirection = Settings.RTL ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
 				// Rebuilding the XAML tree here re-creates every named control, so the drawer,
-				// list and footer must be set up again afterwards; the iOS padding and Intialize
+				// list and footer must be set up again afterwards; the iOS padding and Initialize
 				// calls below depend on this order.
 				// Compiled XAML keeps the page's name scope, so it is cleared first or the second
 				// run finds every name already registered.
@@ -194,7 +194,7 @@ namespace Welvitia.Pages
 				{
 					iosPadding.IsVisible = true;
 				}
-				Intialize();
+				Initialize();
 				await SetDetailView();
 			}
 			catch (Exception ee)

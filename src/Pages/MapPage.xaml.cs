@@ -44,10 +44,10 @@ namespace Welvitia.Pages
 			try
 			{
 				var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best));
-				var spen = new Xamarin.Forms.GoogleMaps.MapSpan(new Xamarin.Forms.GoogleMaps.Position(location.Latitude, location.Longitude), 0.01, 0.01);
+				var span = new Xamarin.Forms.GoogleMaps.MapSpan(new Xamarin.Forms.GoogleMaps.Position(location.Latitude, location.Longitude), 0.01, 0.01);
 				map = new Xamarin.Forms.GoogleMaps.Map();
 				// Centres on the device with a span of 0.01 degrees in each direction.
-				map.MoveToRegion(spen, false);
+				map.MoveToRegion(span, false);
 				mapGrid.Children.Add(map);
 				map.MyLocationEnabled = true;
 				map.MapLongClicked += Map_MapLongClicked;

@@ -80,8 +80,8 @@ namespace Welvitia.Pages
         {
             // Assumes the second page on the root stack is a MainPage. Any other page there makes
             // the cast null, and the next line throws.
-            var frist = Application.Current.MainPage.Navigation.NavigationStack[1] as MainPage;
-            frist.viewType = ViewType.Individuals;
+            var mainPage = Application.Current.MainPage.Navigation.NavigationStack[1] as MainPage;
+            mainPage.viewType = ViewType.Individuals;
             return base.OnBackButtonPressed();
         }
     }

@@ -21,14 +21,14 @@ namespace Welvitia.Pages
             _controls = new List<View>();
             _client = client;
             InitializeComponent();
-            IntializeForm();
+            InitializeForm();
 
             submitBtn.Text = Settings.RTL ? "تسجيل" : "Submit";
         }
 
 
 
-        private void IntializeForm()
+        private void InitializeForm()
         {
 
             // The order of this list is load-bearing: Button_Clicked and ParseAttributes read
