@@ -164,7 +164,7 @@ new AttributeControl{Title=Settings.RTL? "تأكيد البريد الالكتر
                     {
                         // The value sent is the 1-based position of the choice, so "Married" sends
                         // "1" and "Single" sends "2"; with nothing picked the value stays unset.
-                        f.Value = ((view.SelectedIndex) + 1).ToString();
+                        f.Value = (view.SelectedIndex + 1).ToString();
                     }
                 }
                 else

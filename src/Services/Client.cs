@@ -174,8 +174,7 @@ namespace Welvitia.Services
             {
                 Path = path
             };
-            var uri = uriBuilder.Uri.ToString();
-            return uri;
+            return uriBuilder.Uri.ToString();
         }
     }
 }
